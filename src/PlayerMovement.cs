@@ -160,6 +160,9 @@ public class PlayerMovement : MonoBehaviour
 
 		UpdateTutorialShow();
 
+		// The aim line shows while a throw is charged.
+		laserPointer.GetComponent<LineRenderer>().enabled = isAiming;
+
 		//When aiming, the player should rotate towards the aim direction
 		if (isAiming)
 		{
@@ -607,7 +610,7 @@ public class PlayerMovement : MonoBehaviour
 		{
 			// Balls with no thrower do not count as hits; the ball-hit sound plays even during the
 			// immunity window.
-			if (coll.collider.gameObject.GetComponent<BallScript>().GetWhoThrew() != ETeam.None)
+			if (coll.collider.gameObject.GetComponent<BallScript>().GetWhoThrew() != ETeam.NoTeam)
 			{
 				if (coll.collider.gameObject.GetComponent<BallScript>().GetWhoThrew() != this.myTeam)
 				{
