@@ -44,7 +44,7 @@ public abstract class SceneTest
         InputSystem.AddDevice<Gamepad>();
         Engine.Run(0.02f);
         Menu.StartGame();
-        Engine.Run(0.04f);
+        Engine.Run(0.06f);
         players = Object.FindObjectsOfType<PlayerMovement>();
     }
 
