@@ -18,7 +18,7 @@ public static class Program
     public static int Main()
     {
         Scenes.Register();
-        Scenes.Run = Play;
+        Scenes.run = Play;
         SceneManager.LoadScene("MenuScene");
         Play(0.04f);
 

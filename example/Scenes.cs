@@ -14,7 +14,7 @@ public static class Scenes
     /// <summary>
     /// How the helpers below let game time pass; the start sets its own, which prints the screens.
     /// </summary>
-    public static System.Action<float> Run = Engine.Run;
+    public static System.Action<float> run = Engine.Run;
 
     public static void Register()
     {
@@ -67,21 +67,20 @@ public static class Scenes
     {
         Trigger("OnTriggerEnter", player.GetComponentInChildren<PickupzoneScript>().gameObject, ball);
         player.OnGrab(Input(InputActionPhase.Started));
-        Run(0.2f);
+        run(0.2f);
     }
 
     /// <summary>
     /// The player holds throw for the given seconds and lets go; the ball leaves the pickup zone.
     /// </summary>
-    public static GameObject Throw(PlayerMovement player, float seconds)
+    public static void Throw(PlayerMovement player, float seconds)
     {
         GameObject ball = player.GetComponentInChildren<PickupzoneScript>().GetBallsInZone()[0];
         player.OnThrow(Input(InputActionPhase.Started));
-        Run(seconds);
+        run(seconds);
         player.OnThrow(Input(InputActionPhase.Canceled));
-        Run(0.1f);
+        run(0.1f);
         Trigger("OnTriggerExit", player.GetComponentInChildren<PickupzoneScript>().gameObject, ball);
-        return ball;
     }
 
     private static GameObject Make(string name, Transform parent = null, float x = 0f, float y = 0f, float z = 0f)

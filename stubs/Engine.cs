@@ -85,7 +85,7 @@ namespace UnityEngine
             {
                 if (r.owner.destroyed || !Alive(r.owner.gameObject))
                     routines.Remove(r);
-                else if (routines.Contains(r) && frameCount > r.frame && Time.time >= r.wakeAt)
+                else if (frameCount > r.frame && Time.time >= r.wakeAt)
                     Step(r);
             }
             while (doomed.Count > 0)
