@@ -86,15 +86,15 @@ public class BallScript : MonoBehaviour
         //Level State
         if (teamWhoThrew == ETeam.Team1)
         {
-            currentColor = new Color(team1Color.r, team1Color.g, team1Color.b, team1Color.a);
+            currentColor = team1Color;
         }
         else if (teamWhoThrew == ETeam.Team2)
         {
-            currentColor = new Color(team2Color.r, team2Color.g, team2Color.b, team2Color.a);
+            currentColor = team2Color;
         }
         else if (teamWhoThrew == ETeam.NoTeam)
         {
-            currentColor = new Color(defaultColor.r, defaultColor.g, defaultColor.b, defaultColor.a);
+            currentColor = defaultColor;
         }
 
         // Levels 0, 1 and 2 map to emissive weights 1, 0.9 and 0; any other value keeps the last

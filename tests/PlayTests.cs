@@ -21,10 +21,10 @@ public class PlayTests : SceneTest
     {
         OpenMainScene();
         GameObject ball = Balls()[0], onSpawnLine = Balls()[4];
-        Assert.Equal(new Vector4(230f, 230f, 230f, 255f), Shown(ball).GetVector("_BaseColor"));
+        Assert.Equal(new Vector4(230f / 255f, 230f / 255f, 230f / 255f, 1f), Shown(ball).GetVector("_BaseColor"));
         Scenes.Grab(players[1], ball);
-        Assert.Equal(new Vector4(255f, 60f, 40f, 255f), Shown(ball).GetVector("_BaseColor"));
-        Assert.Equal(new Vector4(255f, 60f, 40f, 255f), Shown(ball).GetVector("_EmissiveColor"));
+        Assert.Equal(new Vector4(1f, 60f / 255f, 40f / 255f, 1f), Shown(ball).GetVector("_BaseColor"));
+        Assert.Equal(new Vector4(1f, 60f / 255f, 40f / 255f, 1f), Shown(ball).GetVector("_EmissiveColor"));
         Assert.Equal(1f, Shown(ball).GetFloat("_EmissiveExposureWeight"));
 
         players[1].OnThrow(Scenes.Input(InputActionPhase.Started));
@@ -38,7 +38,7 @@ public class PlayTests : SceneTest
         Assert.Equal(ETeam.Team2, ball.GetComponent<BallScript>().GetWhoThrew());
         Engine.Run(0.2f);
         Assert.Equal(ETeam.NoTeam, ball.GetComponent<BallScript>().GetWhoThrew());
-        Assert.Equal(new Vector4(230f, 230f, 230f, 255f), Shown(ball).GetVector("_BaseColor"));
+        Assert.Equal(new Vector4(230f / 255f, 230f / 255f, 230f / 255f, 1f), Shown(ball).GetVector("_BaseColor"));
         Assert.Equal(1f, Shown(ball).GetFloat("_EmissiveExposureWeight"));
         Assert.False(ball.GetComponent<BallScript>().GetFlames().GetComponent<ParticleSystem>().isPlaying);
 
