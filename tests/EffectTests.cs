@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 18 to 20: the fire that particles put out, the decal and the mesh flip.
+/// The fire that particles put out, the decal and the mesh flip.
 /// </summary>
 public class EffectTests
 {

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 5 to 12, 15 and 16: the balls, the boundary, the pickup zone and what the players do.
+/// The balls, the boundary, the pickup zone and what the players do.
 /// </summary>
 public class PlayTests : SceneTest
 {

@@ -7,8 +7,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs 1 to 4, 13, 14 and 17: the menu, the music, the score store, the ball spawning, the ready
-/// check, the round and the end screen.
+/// The menu, the music, the score store, the ball spawning, the ready check, the round and the end
+/// screen.
 /// </summary>
 public class RoundTests : SceneTest
 {
