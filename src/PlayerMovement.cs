@@ -215,7 +215,7 @@ public class PlayerMovement : MonoBehaviour
 					if (ballForce == ballForceLevel2)
 						return;
 
-					tutGameObjects[4].GetComponentInChildren<TextMesh>().text = "RELEASE";
+					tutGameObjects[(int)ETutSprites.RightTrigger].GetComponentInChildren<TextMesh>().text = "RELEASE";
 
 					ballForce = ballForceLevel2;
 					heldBall.GetComponent<BallScript>().SetLevelState(1);
@@ -652,7 +652,7 @@ public class PlayerMovement : MonoBehaviour
 		aimRawDir = context.ReadValue<Vector2>();
 		// The aim angle is divided by 3, so a full sideways push turns the player 30 degrees from
 		// the default facing.
-		newRotation = defaultRotation + Vector3.SignedAngle(new Vector3(0, 0, 1), new Vector3(aimRawDir.x, 0, aimRawDir.y), transform.up) / 3;
+		newRotation = defaultRotation + Vector3.SignedAngle(Vector3.forward, new Vector3(aimRawDir.x, 0, aimRawDir.y), transform.up) / 3;
 	}
 
 	/// <summary>
@@ -725,7 +725,7 @@ public class PlayerMovement : MonoBehaviour
 			}
 			else if (context.canceled)
 			{
-				tutGameObjects[4].GetComponentInChildren<TextMesh>().text = "HOLD";
+				tutGameObjects[(int)ETutSprites.RightTrigger].GetComponentInChildren<TextMesh>().text = "HOLD";
 
 				isAiming = false;
 				// The force is applied in the next FixedUpdate, and heldBall stays set until
