@@ -537,7 +537,7 @@ public class PlayerMovement : MonoBehaviour
 			dodgeLastRecharge = Time.time;
 		}
 
-		staminaBar.fillAmount = (float)dodgeStamina / (float)dodgeStaminaMax;
+		staminaBar.fillAmount = (float)dodgeStamina / dodgeStaminaMax;
 	}
 
 	/// <summary>
