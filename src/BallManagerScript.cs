@@ -63,7 +63,7 @@ public class BallManagerScript : MonoBehaviour
         GameObject newBall = Instantiate(ballPrefab, ballSpawnPoint.position, Quaternion.identity);
         balls.Add(newBall);
         // Random x offset of up to 4 units either side of the spawn point.
-        float i = Random.Range(-4f, 4f);
-        newBall.transform.position = new Vector3(newBall.transform.position.x + i, newBall.transform.position.y, newBall.transform.position.z);
+        float xOffset = Random.Range(-4f, 4f);
+        newBall.transform.position = new Vector3(newBall.transform.position.x + xOffset, newBall.transform.position.y, newBall.transform.position.z);
     }
 }

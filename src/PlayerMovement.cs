@@ -207,8 +207,8 @@ public class PlayerMovement : MonoBehaviour
 				laserPointer.GetComponent<LineRenderer>().SetPosition(1, laserHitPos);
 
 				// Seconds the throw has been held.
-				float x = Time.time - aimingStart;
-				if (x >= 1.0f && x <= 2.5f)
+				float aimingTime = Time.time - aimingStart;
+				if (aimingTime >= 1.0f && aimingTime <= 2.5f)
 				{
 					// These returns leave Update, not just the branch, so the level switch runs
 					// once; they sit at the end of Update, so nothing else is skipped.
@@ -221,7 +221,7 @@ public class PlayerMovement : MonoBehaviour
 					heldBall.GetComponent<BallScript>().SetLevelState(1);
 					Debug.Log("BallForceLevel2");
 				}
-				else if (x > 2.5f)
+				else if (aimingTime > 2.5f)
 				{
 					if (ballForce == ballForceLevel3)
 						return;
